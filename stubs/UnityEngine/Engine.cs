@@ -5,7 +5,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace UnityEngine
 {
@@ -103,6 +105,70 @@ namespace UnityEngine
         public static void PressKey(KeyCode key)
         {
             pendingKeys.Add(key);
+        }
+
+        /// <summary>
+        /// Presses the visible object of that name (the one drawn last): pointer down on its
+        /// handlers, such as an EventTrigger, then a click, such as a Button's. False when no object
+        /// of that name is visible.
+        /// </summary>
+        public static bool Press(string name)
+        {
+            GameObject target = Visible().LastOrDefault(o => o.name == name);
+            if (target == null)
+            {
+                return false;
+            }
+            var eventData = new PointerEventData();
+            try
+            {
+                foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>().Where(IsEnabled))
+                {
+                    handler.OnPointerDown(eventData);
+                }
+                foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>().Where(IsEnabled))
+                {
+                    handler.OnPointerClick(eventData);
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            return true;
+        }
+
+        static bool IsEnabled(object component) => !(component is Behaviour b) || b.enabled;
+
+        /// <summary>The texts on screen: those of the enabled Text components active in the hierarchy, in drawing order.</summary>
+        public static List<string> VisibleTexts() =>
+            Visible().SelectMany(o => o.GetComponents<Text>()).Where(t => t.enabled).Select(t => t.text).ToList();
+
+        static IEnumerable<GameObject> Visible()
+        {
+            foreach (GameObject root in objects.Where(o => o.transform.parent == null && o.activeSelf).ToList())
+            {
+                foreach (GameObject go in ActiveTree(root))
+                {
+                    yield return go;
+                }
+            }
+        }
+
+        static IEnumerable<GameObject> ActiveTree(GameObject go)
+        {
+            yield return go;
+            Transform t = go.transform;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                if (t.GetChild(i).gameObject.activeSelf)
+                {
+                    foreach (GameObject child in ActiveTree(t.GetChild(i).gameObject))
+                    {
+                        yield return child;
+                    }
+                }
+            }
         }
 
         static void SendToRunning(string message)

@@ -73,7 +73,7 @@ namespace MainGame
 
         void _OnHandleBestScore(object o)
         {
-            // The payload must be a boxed int; any other type throws on the cast.
+            // The payload is the score as a boxed int.
             int curScore = (int)o;
             // Saves only when the score rises, so a lower value never overwrites the stored best.
             if (curScore > bestScore)

@@ -26,7 +26,7 @@ namespace MainGame.Stage
             // Handler is set before Init so a best score loaded during Init is forwarded.
             GameServiceHelper.instance.onHighScoreLoaded = delegate(long score)
             {
-                AlnoLor.LTEventCenter.SendNotify("UPDATE_BEST_SCORE", score);
+                AlnoLor.LTEventCenter.SendNotify("UPDATE_BEST_SCORE", (int)score);
             };
             GameServiceHelper.instance.Init();
 

@@ -71,10 +71,13 @@ namespace MainGame.Tests
             Near(0, angles.z, 100);
         }
 
-        // Fractions read the table row for .01 to .99 and come out near value^fraction.
+        // A fraction reads its row of the table (.01 to .99), a sum of sixteenths near it: .24 is
+        // 3/16, giving 4^.1875 = 1.2968, and .99 is 15/16, giving 4^.9375 = 3.668.
         [Theory]
         [InlineData(40000, 20000, 160000)]
         [InlineData(40000, 5000, 20000)]
+        [InlineData(40000, 2400, 12968)]
+        [InlineData(40000, 9900, 36680)]
         [InlineData(40000, 50, 10000)]
         [InlineData(40000, 0, 40000)]
         [InlineData(0, 5000, 0)]

@@ -191,7 +191,7 @@ namespace AlnoLor
         /// </summary>
         public void SetExpand(Boolean isExpand)
         {
-            this.mIsExpand = !this.mIsExpand;
+            this.mIsExpand = isExpand;
             this.UpdateFoldeShow();
         }
 

@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using AlnoLor;
+using UnityEngine;
+
+namespace MainGame.Tests
+{
+    /// <summary>
+    /// Starts each test on a fresh engine, as a new run of the game: the repository's Assets
+    /// folder, a fresh persistent folder, and the game's own singletons forgotten.
+    /// </summary>
+    public class TestWorld : IDisposable
+    {
+        public static readonly string Repo = FindRepo();
+        public readonly string persistent = Directory.CreateTempSubdirectory("maingame").FullName;
+
+        public TestWorld()
+        {
+            Restart();
+        }
+
+        /// <summary>A new run on the same persistent folder.</summary>
+        public void Restart()
+        {
+            foreach (string name in new[] { "MainGame.GameManager", "AlnoLor.Utils.LocalData", "MainGame.GameServiceHelper", "AlnoLor.UI.UIManager", "MainGame.Config.ConfigManager" })
+            {
+                Type type = typeof(GameManager).Assembly.GetType(name);
+                type?.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            }
+            typeof(GameManager).Assembly.GetType("MainGame.MainStart")?.GetField("_mainLogic", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            var handlers = (System.Collections.IDictionary)typeof(LTEventCenter).GetField("_handlers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            handlers.Clear();
+            Engine.Boot(Path.Combine(Repo, "Assets"), persistent, 7);
+        }
+
+        public void Frames(int count, float step = 0.1f)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Engine.Frame(step);
+            }
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after a bound.</summary>
+        public void FramesUntil(Func<bool> done, float step = 0.1f, int max = 600)
+        {
+            for (int i = 0; i < max && !done(); i++)
+            {
+                Engine.Frame(step);
+            }
+            if (!done())
+            {
+                throw new TimeoutException("the game did not get there");
+            }
+        }
+
+        /// <summary>Records the events of the given ids, in the order they are sent.</summary>
+        public static List<string> Record(params string[] ids)
+        {
+            var seen = new List<string>();
+            var container = new LTEventContainer();
+            foreach (string id in ids)
+            {
+                container.BindEvent(id, o => seen.Add(id));
+            }
+            container.RegistAll();
+            return seen;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(persistent, true);
+        }
+
+        static string FindRepo()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "src", "MainGame.csproj")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return dir;
+        }
+    }
+}

@@ -134,20 +134,11 @@ namespace MainGame.Tests
         [Route("^/ext/pass$", "GET", hidden: true)]
         static void Pass(RequestContext context) => context.pass = true;
 
-        static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         /// <summary>Runs a CUDLR Server and sends it the requests one by one while frames run.</summary>
         static List<HttpResponseMessage> Ask(params HttpRequestMessage[] requests)
         {
             var server = new GameObject("cudlr").AddComponent<Server>();
-            server.Port = FreePort();
+            server.Port = TestWorld.FreePort();
             var answers = new List<HttpResponseMessage>();
             var client = new HttpClient(new HttpClientHandler { UseProxy = false })
             {

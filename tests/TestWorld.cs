@@ -15,6 +15,8 @@ namespace MainGame.Tests
     {
         public static readonly string Repo = FindRepo();
         public readonly string persistent = Directory.CreateTempSubdirectory("maingame").FullName;
+        /// <summary>The data folder (Application.dataPath) of the next Restart.</summary>
+        public string dataPath = Path.Combine(Repo, "Assets");
 
         public TestWorld()
         {
@@ -32,7 +34,7 @@ namespace MainGame.Tests
             typeof(GameManager).Assembly.GetType("MainGame.MainStart")?.GetField("_mainLogic", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             var handlers = (System.Collections.IDictionary)typeof(LTEventCenter).GetField("_handlers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             handlers.Clear();
-            Engine.Boot(Path.Combine(Repo, "Assets"), persistent, 7);
+            Engine.Boot(dataPath, persistent, 7);
         }
 
         public void Frames(int count, float step = 0.1f)
@@ -67,6 +69,15 @@ namespace MainGame.Tests
             }
             container.RegistAll();
             return seen;
+        }
+
+        public static int FreePort()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         public void Dispose()

@@ -8,6 +8,14 @@ using System.Reflection;
 
 namespace UnityEngine.Serialization
 {
+    /// <summary>The namespace that LTPackData names holds Unity's field-renaming attribute.</summary>
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class FormerlySerializedAs : Attribute
+    {
+        public FormerlySerializedAs(string oldName)
+        {
+        }
+    }
 }
 
 namespace UnityEngine

@@ -74,12 +74,12 @@ namespace AlnoLor.Res {
         public void StartCheck(System.Action onFinished) {
             _onFinished = onFinished;
             // UIRoot is loaded first when missing; if that load fails, onFinished is never called.
-            if (AlnoLor.UI.UIRoot.instance == null) {
+            if (Object.FindObjectsOfType(typeof(AlnoLor.UI.UIRoot)).Length == 0) {
                 AlnoLor.LTDebug.LogError("UIRoot没有提前初始化，正在尝试备用流程");
                 LTABLoader.instance.LoadDataAsync("Assets/data/prefab/UIRoot.prefab", (result, obj) => {
                     if (result) {
                         GameObject.Instantiate(obj);
-                        this._StartRealLoad();
+                        this._OnUIRootLoaded();
                     }
                     else {
                         AlnoLor.LTDebug.LogError("无法创建UIRoot");
@@ -87,7 +87,7 @@ namespace AlnoLor.Res {
                 });
             }
             else {
-                _StartRealLoad();
+                _OnUIRootLoaded();
             }
         }
 

@@ -80,7 +80,7 @@ namespace MainGame.Tests
             return port;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Directory.Delete(persistent, true);
         }

@@ -140,7 +140,7 @@ namespace MainGame
 		/// Shows the normal ads.(Watch normal ads; return no thing)
 		/// </summary>
 		/// <param name="onFinished">On finished.</param>
-		public void ShowNormalAds(Action onFinished)
+		public void ShowNormalAds(Action onFinished = null)
 		{
 			// Normal and reward ads share _onWatched, so the latest Show call decides which
 			// callback a close will run.

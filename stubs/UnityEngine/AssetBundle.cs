@@ -22,6 +22,11 @@ namespace UnityEngine
         readonly string path;
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 
+        static AssetBundle()
+        {
+            Engine.EngineReset += loaded.Clear;
+        }
+
         AssetBundle(string path)
         {
             this.path = path;

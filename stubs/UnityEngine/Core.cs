@@ -79,6 +79,9 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; }
 
         public static int targetFrameRate { get; set; } = -1;
+
+        /// <summary>The stand-in has no browser or store: it says what it was asked to open.</summary>
+        public static void OpenURL(string url) => Console.WriteLine("[Application] open " + url);
     }
 
     /// <summary>Kept in PlayerPrefs.json under persistentDataPath, written on Save.</summary>

@@ -177,7 +177,6 @@ namespace AlnoLor.UI
 
                 tUI.Hide(true);
                 --i;
-                if (i < 0) i = 0;
             }
         }
 

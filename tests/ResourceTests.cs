@@ -26,11 +26,7 @@ namespace MainGame.Tests
             LTABLoader.InitLoader();
             bool finished = false;
             new LTUpdateComponent(new LTLocalVersion(1, 0, 0, resServer)).StartCheck(() => finished = true);
-            FramesUntil(() =>
-            {
-                Thread.Sleep(1);
-                return finished;
-            }, 0.02f, 3000);
+            FramesUntil(() => finished, 0.02f, 3000);
         }
 
         [Fact]
@@ -166,6 +162,13 @@ namespace MainGame.Tests
             LTABLoader.instance.LoadDataAsync("Assets/x/Broken.prefab", record);
             FramesUntil(() => loaded.Count == 3);
             Assert.Equal(new[] { "False ", "True {\"speed\":3}", "True Main" }, loaded);
+
+            // Two assets of a bundle that the loader holds, asked for in one frame, each get their own.
+            loaded.Clear();
+            LTABLoader.instance.LoadDataAsync("Assets/x/Shared.prefab", record);
+            LTABLoader.instance.LoadDataAsync("Assets/x/rules.json", record);
+            FramesUntil(() => loaded.Count == 2);
+            Assert.Equal(new[] { "True Shared", "True {\"speed\":3}" }, loaded);
         }
 
         [Fact]

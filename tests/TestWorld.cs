@@ -48,8 +48,10 @@ namespace MainGame.Tests
         /// <summary>Runs frames until the condition holds; fails after a bound.</summary>
         public void FramesUntil(Func<bool> done, float step = 0.1f, int max = 600)
         {
+            // Real time passes too, for what the game waits for on other threads (an HTTP answer).
             for (int i = 0; i < max && !done(); i++)
             {
+                System.Threading.Thread.Sleep(1);
                 Engine.Frame(step);
             }
             if (!done())

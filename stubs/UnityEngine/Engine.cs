@@ -31,9 +31,6 @@ namespace UnityEngine
         internal static int frameCount;
         internal static System.Random random = new System.Random();
 
-        /// <summary>Runs after LateUpdate each frame: the physics step.</summary>
-        internal static Action physicsStep;
-
         /// <summary>
         /// Starts the engine afresh: every object of an earlier run is gone, the clock is at 0,
         /// Application.dataPath is dataPath (StreamingAssets under it) and PlayerPrefs are read
@@ -97,7 +94,7 @@ namespace UnityEngine
             RunRoutines();
             RunInvocations();
             SendToRunning("LateUpdate");
-            physicsStep?.Invoke();
+            Physics.Simulate();
             RunDestroys();
         }
 
@@ -140,13 +137,13 @@ namespace UnityEngine
 
         static bool IsEnabled(object component) => !(component is Behaviour b) || b.enabled;
 
-        /// <summary>The texts on screen: those of the enabled Text components active in the hierarchy, in drawing order.</summary>
+        /// <summary>The texts on screen: those of the enabled Text components shown, in drawing order.</summary>
         public static List<string> VisibleTexts() =>
             Visible().SelectMany(o => o.GetComponents<Text>()).Where(t => t.enabled).Select(t => t.text).ToList();
 
         static IEnumerable<GameObject> Visible()
         {
-            foreach (GameObject root in objects.Where(o => o.transform.parent == null && o.activeSelf).ToList())
+            foreach (GameObject root in objects.Where(o => o.transform.parent == null && Shown(o.transform)).ToList())
             {
                 foreach (GameObject go in ActiveTree(root))
                 {
@@ -155,13 +152,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Active and not shrunk to nothing.</summary>
+        static bool Shown(Transform t) => t.gameObject.activeSelf && t.localScale.x != 0 && t.localScale.y != 0;
+
         static IEnumerable<GameObject> ActiveTree(GameObject go)
         {
             yield return go;
             Transform t = go.transform;
             for (int i = 0; i < t.childCount; i++)
             {
-                if (t.GetChild(i).gameObject.activeSelf)
+                if (Shown(t.GetChild(i)))
                 {
                     foreach (GameObject child in ActiveTree(t.GetChild(i).gameObject))
                     {

@@ -34,7 +34,7 @@ namespace UnityEngine
         {
             public string id => "local";
 
-            public bool authenticated { get; private set; }
+            public bool authenticated { get; set; }
 
             public void Authenticate(Action<bool> callback)
             {
@@ -52,6 +52,15 @@ namespace UnityEngine
         }
 
         static readonly Dictionary<string, List<Score>> boards = new Dictionary<string, List<Score>>();
+
+        static Social()
+        {
+            Engine.EngineReset += () =>
+            {
+                boards.Clear();
+                ((LocalUser)localUser).authenticated = false;
+            };
+        }
 
         public static ILocalUser localUser { get; } = new LocalUser();
 

@@ -608,7 +608,7 @@ namespace AlnoLor.Res
             for (int i = 0; i < _AbRequestList.Count; i++)
             {
                 LTAssetBundRequest ltr = _AbRequestList[i];
-                if (ltr.packInfo.bundlePath.Equals(packData.bundlePath))
+                if (ltr.packInfo.keyName.Equals(packData.keyName))
                 {
                     return ltr;
                 }

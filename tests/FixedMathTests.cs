@@ -211,7 +211,8 @@ namespace MainGame.Tests
             Assert.Equal(90f, IntToViewTools.ToViewEularY(900000), 3);
             Assert.Equal(1.5f, new IntFactor(3, 2).ToViewTime());
             Assert.Equal(-0.25f, new IntFactor(-1, 4).ToViewEularY());
-            Assert.True(new IVector2 { x = 5000, y = -20000 }.ToViewVector2() == new Vector2(0.5f, -2f));
+            Vector2 view = new IVector2 { x = 5000, y = -20000 }.ToViewVector2();
+            Assert.Equal(new[] { 0.5f, -2f }, new[] { view.x, view.y });
             Rect rect = new IntRect { x = 10000, y = -5000, width = 20000, height = 2500 }.ToViewRect();
             Assert.Equal(new[] { 1f, -0.5f, 2f, 0.25f }, new[] { rect.x, rect.y, rect.width, rect.height });
             Quaternion q = 90f.ToLogicQuaternion().ToViewQuaternion();

@@ -174,6 +174,9 @@ namespace MainGame.Tests
             Frames(8, Frame);
             checker.onTriggerExit(far);
             Assert.Equal(5, seen.Count);
+            // A pass within a second of the last steps up the point sound; a longer gap starts again at 1.
+            Assert.EndsWith("point1,point1,point1,point2", string.Join(",", output.ToString().Split('\n')
+                .Where(l => l.Contains(" plays point")).Select(l => l.Split(' ')[3])));
             Assert.Contains("5", Engine.VisibleTexts());
         }
 
@@ -197,6 +200,10 @@ namespace MainGame.Tests
             Assert.Single(seen, "GAME_OVER");
             Assert.True(cameraPlace == camera.transform.position);
             Assert.Equal(Screen.width / 10 * 0.8f, mask._item.radius, 3);
+            var material = (Material)Field(mask, "_material");
+            Assert.Equal(mask._item.radius, material.GetFloat("_Radius"));
+            Assert.True(Vector3.Distance(Player.transform.position, mask._item.pos) < 2.5f);
+            Assert.Equal(mask._item.pos.x, material.GetVector("_Center").x);
             int score = GameManager.instance.score;
             Assert.Equal(score, seen.Count(e => e == "UPDATE_SCORE"));
             Assert.Contains("\"SCORE_KEY\":\"" + score + "\"", File.ReadAllText(Path.Combine(persistent, "PlayerPrefs.json")));

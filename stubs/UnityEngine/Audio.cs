@@ -27,17 +27,13 @@ namespace UnityEngine
             set { m_Loop = value; }
         }
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = m_Clip != null;
             Console.WriteLine("[Audio] " + name + " plays " + (m_Clip != null ? m_Clip.name : "nothing") + (m_Loop ? " in a loop" : ""));
         }
 
         public void Stop()
         {
-            isPlaying = false;
             Console.WriteLine("[Audio] " + name + " stops");
         }
 

@@ -17,8 +17,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID() => RuntimeHelpers.GetHashCode(this);
-
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
         /// <summary>As in Unity, a destroyed object compares equal to null.</summary>

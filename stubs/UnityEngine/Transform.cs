@@ -76,8 +76,6 @@ namespace UnityEngine
 
         static float Divide(float a, float b) => b == 0 ? 0 : a / b;
 
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null)

@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
                 request = Task.Run(() => Fetch(url));
@@ -59,8 +58,6 @@ namespace UnityEngine
                 return (new byte[0], e.Message);
             }
         }
-
-        public string url { get; }
 
         public bool isDone => request.IsCompleted;
 

@@ -73,7 +73,7 @@ namespace MainGame.Tests
             StartGame();
             Assert.Contains("[Umeng] analytics started", output.ToString());
             Assert.Equal("12", UIManager.instance.Get<UI_Main>().text_score.text);
-            Assert.Contains("TAP TO START", Engine.VisibleTexts().Concat(new[] { UIManager.instance.Get<UI_Main>().text_hint.text }));
+            Assert.Equal("TAP TO START", UIManager.instance.Get<UI_Main>().text_hint.text);
             string[] player = Model(Player).Split('_', '(');
             string[] enemy = Model(Enemies[0]).Split('_', '(');
             Assert.All(Enemies, e => Assert.Equal(Model(Enemies[0]), Model(e)));

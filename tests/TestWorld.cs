@@ -13,7 +13,7 @@ namespace MainGame.Tests
     /// </summary>
     public class TestWorld : IDisposable
     {
-        public static readonly string Repo = FindRepo();
+        public static readonly string Repo = Program.RepositoryFolder();
         public readonly string persistent = Directory.CreateTempSubdirectory("maingame").FullName;
         /// <summary>The data folder (Application.dataPath) of the next Restart.</summary>
         public string dataPath = Path.Combine(Repo, "Assets");
@@ -85,16 +85,6 @@ namespace MainGame.Tests
         public virtual void Dispose()
         {
             Directory.Delete(persistent, true);
-        }
-
-        static string FindRepo()
-        {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "src", "MainGame.csproj")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            return dir;
         }
     }
 }

@@ -41,10 +41,6 @@ namespace UnityEngine
         {
             if (parent == m_Parent)
             {
-                if (parent != null)
-                {
-                    SetAsLastSibling();
-                }
                 return;
             }
             Vector3 worldPosition = position;
@@ -88,8 +84,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         /// <summary>The direct child of that name; a path with '/' goes down one level a part.</summary>
         public Transform Find(string path)

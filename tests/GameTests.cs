@@ -16,8 +16,6 @@ namespace MainGame.Tests
     public class GameTests : TestWorld
     {
         const float Frame = 1 / 60f;
-        readonly StringWriter output = new StringWriter();
-        readonly TextWriter console = Console.Out;
 
         public override void Dispose()
         {
@@ -26,14 +24,13 @@ namespace MainGame.Tests
                 Object.Destroy(server);
             }
             Engine.Frame(0);
-            Console.SetOut(console);
             base.Dispose();
         }
 
         /// <summary>The program's start, until the cars are in and the logo has gone.</summary>
         void StartGame()
         {
-            Console.SetOut(output);
+            CaptureOutput();
             Program.Start(Path.Combine(Repo, "Assets"), persistent, FreePort(), 7);
             FramesUntil(() => Object.FindObjectsOfType(typeof(UIRoot)).Length > 0 && UIRoot.instance.transform.Find("LogoCanvas/Logo") == null
                 && Engine.VisibleTexts().Count > 0, Frame, 6000);

@@ -197,9 +197,7 @@ namespace MainGame.Tests
         public void LoadDataImmediateLoadsAndABundleLoadsAgainAfterTheLoaderReleasedIt()
         {
             Package();
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
+            CaptureOutput();
             LTABLoader.LOG_ENABLE = true;
             try
             {
@@ -212,7 +210,6 @@ namespace MainGame.Tests
             finally
             {
                 LTABLoader.LOG_ENABLE = false;
-                Console.SetOut(console);
             }
             Assert.DoesNotContain("already loaded", output.ToString());
         }

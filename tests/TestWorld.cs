@@ -15,6 +15,9 @@ namespace MainGame.Tests
     {
         public static readonly string Repo = Program.RepositoryFolder();
         public readonly string persistent = Directory.CreateTempSubdirectory("maingame").FullName;
+        /// <summary>Standard output, once CaptureOutput has been called; Dispose gives it back.</summary>
+        public readonly StringWriter output = new StringWriter();
+        readonly TextWriter console = Console.Out;
         /// <summary>The data folder (Application.dataPath) of the next Restart.</summary>
         public string dataPath = Path.Combine(Repo, "Assets");
 
@@ -82,8 +85,14 @@ namespace MainGame.Tests
             return port;
         }
 
+        public void CaptureOutput()
+        {
+            Console.SetOut(output);
+        }
+
         public virtual void Dispose()
         {
+            Console.SetOut(console);
             Directory.Delete(persistent, true);
         }
     }

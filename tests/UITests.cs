@@ -15,13 +15,10 @@ namespace MainGame.Tests
 {
     public class UITests : TestWorld
     {
-        readonly StringWriter output = new StringWriter();
-        readonly TextWriter console = Console.Out;
-
         /// <summary>What the game's start and Stage_Main put in place before the screens open.</summary>
         void OpenUIWorld()
         {
-            Console.SetOut(output);
+            CaptureOutput();
             LTABLoader.InitLoader();
             Object.Instantiate(LTABLoader.instance.LoadDataImmediate<GameObject>("Assets/data/prefab/UIRoot.prefab"));
             Object.Instantiate(LTABLoader.instance.LoadDataImmediate<GameObject>("Assets/data/prefab/AudioManager.prefab"));
@@ -30,12 +27,6 @@ namespace MainGame.Tests
             UIManager.instance.RegistMediator<UI_MainMediator>();
             UIManager.instance.RegistMediator<UI_GameMediator>();
             UIManager.instance.InitMediators();
-        }
-
-        public override void Dispose()
-        {
-            Console.SetOut(console);
-            base.Dispose();
         }
 
         static bool Shows(string text) => Engine.VisibleTexts().Contains(text);

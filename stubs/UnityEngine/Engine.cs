@@ -182,13 +182,16 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls the script's method of that name, if it has one; an exception is logged, as Unity does.</summary>
-        internal static void Send(MonoBehaviour target, string message, object argument = null)
+        /// <summary>
+        /// Calls the script's method of that name, if it has one (false when it has none); an
+        /// exception is logged, as Unity does.
+        /// </summary>
+        internal static bool Send(MonoBehaviour target, string message, object argument = null)
         {
             MethodInfo method = FindMethod(target.GetType(), message);
             if (method == null)
             {
-                return;
+                return false;
             }
             try
             {
@@ -198,6 +201,7 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException);
             }
+            return true;
         }
 
         static MethodInfo FindMethod(Type type, string name)
@@ -339,14 +343,9 @@ namespace UnityEngine
                 else if (call.time <= Time.time)
                 {
                     invocations.Remove(call);
-                    MethodInfo method = FindMethod(call.target.GetType(), call.method);
-                    if (method == null)
+                    if (!Send(call.target, call.method))
                     {
                         Debug.LogError("Trying to Invoke method: " + call.target.GetType().Name + "." + call.method + " couldn't be called.");
-                    }
-                    else
-                    {
-                        Send(call.target, call.method);
                     }
                 }
             }

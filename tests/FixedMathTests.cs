@@ -19,11 +19,11 @@ namespace MainGame.Tests
             Near(z, actual.z, tolerance);
         }
 
-        static IPolygon Square(int x, int yaw)
+        static IPolygon Square(int x, int yaw, int y = 0)
         {
             var square = new IPolygon(new IVector2 { x = -10000, y = -10000 }, new IVector2 { x = 10000, y = -10000 },
                 new IVector2 { x = 10000, y = 10000 }, new IVector2 { x = -10000, y = 10000 });
-            square.position = new IVector2 { x = x };
+            square.position = new IVector2 { x = x, y = y };
             square.yaw = yaw;
             square.CalcRealPos();
             return square;
@@ -37,6 +37,7 @@ namespace MainGame.Tests
         [InlineData(900000, 0, 0, 0, -10000, 0)]
         [InlineData(0, 0, 900000, 0, 0, 10000)]
         [InlineData(900000, 900000, 0, 0, -10000, 0)]
+        [InlineData(0, 900000, 900000, 10000, 0, 0)]
         public void EulerTurnsForwardAsUnityDoes(int x, int y, int z, int ex, int ey, int ez)
         {
             Near(ex, ey, ez, IQuaternion.Euler(x, y, z) * IVector3.forward, 100);
@@ -60,23 +61,25 @@ namespace MainGame.Tests
 
         // With Deg2Rad 0.3 percent large and Rad2Deg (57 for 57.30) 0.5 percent small, within 1.5 degrees.
         [Theory]
-        [InlineData(0, 900000, 0, 900000)]
-        [InlineData(0, 2000000, 0, -1600000)]
-        [InlineData(300000, 0, 300000, 0)]
-        public void EulerAnglesGiveBackPitchAndYaw(int pitch, int yaw, int ex, int ey)
+        [InlineData(0, 900000, 0, 0, 900000)]
+        [InlineData(0, 2000000, 0, 0, -1600000)]
+        [InlineData(300000, 0, 0, 300000, 0)]
+        [InlineData(150000, -400000, 250000, 150000, -400000)]
+        public void EulerAnglesGiveBackPitchYawAndRoll(int pitch, int yaw, int roll, int ex, int ey)
         {
-            IVector3 angles = IQuaternion.Euler(pitch, yaw, 0).EulerAngles();
+            IVector3 angles = IQuaternion.Euler(pitch, yaw, roll).EulerAngles();
             Near(ex, angles.x, 15000);
             Near(ey, angles.y, 15000);
-            Near(0, angles.z, 100);
+            Near(roll, angles.z, roll == 0 ? 100 : 15000);
         }
 
-        // A fraction reads its row of the table (.01 to .99), a sum of sixteenths near it: .24 is
-        // 3/16, giving 4^.1875 = 1.2968, and .99 is 15/16, giving 4^.9375 = 3.668.
+        // A fraction reads its row of the table (.00 to .99), a sum of sixteenths near it: .24 is
+        // 1/4, giving 4^.25 = 1.4142, and .99 is 15/16, giving 4^.9375 = 3.668.
         [Theory]
         [InlineData(40000, 20000, 160000)]
         [InlineData(40000, 5000, 20000)]
-        [InlineData(40000, 2400, 12968)]
+        [InlineData(160000, 7500, 80000)]
+        [InlineData(40000, 2400, 14142)]
         [InlineData(40000, 9900, 36680)]
         [InlineData(40000, 50, 10000)]
         [InlineData(40000, 0, 40000)]
@@ -197,6 +200,19 @@ namespace MainGame.Tests
                 Assert.Equal(10000, Math.Abs(normal.x));
                 Assert.Equal(0, normal.y);
             }
+        }
+
+        // A right triangle and a square at (xy, xy): beyond the hypotenuse only the closing edge's
+        // normal separates them.
+        [Theory]
+        [InlineData(25000, false)]
+        [InlineData(15000, true)]
+        public void CheckIPolygonCollideProjectsOnEveryEdgeNormal(int xy, bool expected)
+        {
+            var triangle = new IPolygon(new IVector2(), new IVector2 { x = 20000 }, new IVector2 { y = 20000 });
+            triangle.CalcRealPos();
+            var normal = new IVector2();
+            Assert.Equal(expected, IPolygon.CheckIPolygonCollide(triangle, Square(xy, 0, xy), ref normal));
         }
 
         [Fact]

@@ -51,10 +51,12 @@ namespace AlnoLor.FixedMath
             foreach (var p in new[] { p1, p2 })
             {
                 var pArray = p.points;
-                for (var i = 0; i < pArray.Length - 1; i++)
+                for (var i = 0; i < pArray.Length; i++)
                 {
-                    // Projects both polygons onto the direction from point i to point i + 1.
-                    var normal = (pArray[i] - pArray[i + 1]).normalized;
+                    // Projects both polygons onto the normal of the edge from point i to the next
+                    // point, the closing edge from the last point back to the first included.
+                    var edge = pArray[i] - pArray[(i + 1) % pArray.Length];
+                    var normal = new IVector2 { x = -edge.y, y = edge.x }.normalized;
                     int dis = _CheckCollide(ref normal, p1, p2);
                     // Zero means the projections are separate or only touch, and either one ends
                     // the test.

@@ -44,8 +44,8 @@ namespace AlnoLor.FixedMath
 
             // Each term multiplies three factors. After SetDenominator(10000) the numerator is
             // read as the component at the usual 10000 scale.
-            var qx = sy * sz * sk - sx * sw * sl; qx.SetDenominator(10000);
-            var qy = sx * sw * sk + sy * sz * sl; qy.SetDenominator(10000);
+            var qx = sy * sz * sk + sx * sw * sl; qx.SetDenominator(10000);
+            var qy = sx * sw * sk - sy * sz * sl; qy.SetDenominator(10000);
             var qz = sx * sz * sl - sy * sw * sk; qz.SetDenominator(10000);
             var qw = sx * sz * sk + sy * sw * sl; qw.SetDenominator(10000);
 

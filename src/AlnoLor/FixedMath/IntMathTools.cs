@@ -33,8 +33,8 @@ namespace AlnoLor.FixedMath
                 return value;
             }
             // The factor is read as a fixed-point exponent. 25000 means an integer power of 2 with
-            // no fraction. 2550 means integer power 0 and fraction 0.25, which becomes 25 and reads
-            // row 24, because the tens and units digits are dropped and the rows run from .01.
+            // no fraction. 2550 means integer power 0 and fraction 0.25, which becomes index 25,
+            // because the tens and units digits are dropped.
             int integerPower = factor / 10000;
             int decimalPower = factor % 10000;
             decimalPower /= 100;
@@ -46,7 +46,7 @@ namespace AlnoLor.FixedMath
                 // Each entry holds four flags. A flag of 1 at position i multiplies in
                 // value^(1/2^(i+1)), so the fraction is approximated as a sum of 1/2, 1/4, 1/8 and
                 // 1/16. For example, flags 1,2,1,2 give 1/2 + 1/8.
-                PowerDecimalParameter pdp = PowerDecimalParametersData[decimalPower - 1];
+                PowerDecimalParameter pdp = PowerDecimalParametersData[decimalPower];
                 if (pdp != null)
                 {
                     if (pdp.Parameters.Count == 4)
@@ -367,7 +367,7 @@ namespace AlnoLor.FixedMath
     new PowerDecimalParameter( 1, 2, 2, 2) , new PowerDecimalParameter( 1, 2, 2, 2) , new PowerDecimalParameter( 1, 2, 2, 2) , new PowerDecimalParameter( 1, 2, 2, 2) , new PowerDecimalParameter( 1, 2, 2, 2) , new PowerDecimalParameter( 1, 2, 2, 1) , new PowerDecimalParameter( 1, 2, 2, 1) , new PowerDecimalParameter( 1, 2, 2, 1) , new PowerDecimalParameter( 1, 2, 2, 1) , new PowerDecimalParameter( 1, 2, 2, 1) , new PowerDecimalParameter( 1, 2, 2, 1) , new PowerDecimalParameter( 1, 2, 2, 1) , new PowerDecimalParameter( 1, 2, 2, 1) , 
     new PowerDecimalParameter( 1, 2, 1, 2) , new PowerDecimalParameter( 1, 2, 1, 2) , new PowerDecimalParameter( 1, 2, 1, 2) , new PowerDecimalParameter( 1, 2, 1, 2) , new PowerDecimalParameter( 1, 2, 1, 2) , new PowerDecimalParameter( 1, 2, 1, 2) , new PowerDecimalParameter( 1, 2, 1, 1) , new PowerDecimalParameter( 1, 2, 1, 1) , new PowerDecimalParameter( 1, 2, 1, 1) , new PowerDecimalParameter( 1, 2, 1, 1) , new PowerDecimalParameter( 1, 2, 1, 1) , new PowerDecimalParameter( 1, 2, 1, 1) , new PowerDecimalParameter( 1, 2, 1, 1) ,  
     new PowerDecimalParameter( 1, 1, 2, 2) , new PowerDecimalParameter( 1, 1, 2, 2) , new PowerDecimalParameter( 1, 1, 2, 2) , new PowerDecimalParameter( 1, 1, 2, 2) , new PowerDecimalParameter( 1, 1, 2, 2) , new PowerDecimalParameter( 1, 1, 2, 1) , new PowerDecimalParameter( 1, 1, 2, 1) , new PowerDecimalParameter( 1, 1, 2, 1) , new PowerDecimalParameter( 1, 1, 2, 1) , new PowerDecimalParameter( 1, 1, 2, 1) , new PowerDecimalParameter( 1, 1, 2, 1) , new PowerDecimalParameter( 1, 1, 2, 1) , 
-    new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) ,   
+    new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 2) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) , new PowerDecimalParameter( 1, 1, 1, 1) ,   
 };
 
 

@@ -98,31 +98,40 @@ namespace MainGame.Tests
         [Fact]
         public void ANewerServerVersionDownloadsTheChangedBundleAndAnEqualOneDoesNot()
         {
-            byte[] newRoad = Encoding.UTF8.GetBytes("{\"assets\":[{\"name\":\"Road\",\"gameObject\":{\"name\":\"Road\",\"children\":[{\"name\":\"NewLane\"}]}},{\"name\":\"middleLine\",\"gameObject\":{\"name\":\"middleLine\"}}]}");
+            static byte[] Road(string lane) => Encoding.UTF8.GetBytes("{\"assets\":[{\"name\":\"Road\",\"gameObject\":{\"name\":\"Road\",\"children\":[{\"name\":\"" + lane + "\"}]}},{\"name\":\"middleLine\",\"gameObject\":{\"name\":\"middleLine\"}}]}");
             string config = File.ReadAllText(Path.Combine(Packaged, "PackConfig.bin"));
             string oldMd5 = LTPackConfig.LoadDataFromString(config).GetPackDataByNameAndType("Assets/data/prefab/road/Road", "prefab").md5;
             var files = new Dictionary<string, byte[]>
             {
                 ["LocalVersion.ver"] = Encoding.UTF8.GetBytes("1.0.0:here"),
                 ["PackConfig.bin"] = Encoding.UTF8.GetBytes(config.Replace(oldMd5, "changed")),
-                ["ab/road"] = newRoad,
+                ["ab/road"] = Road("NewLane"),
             };
             using (var server = new ResServer(files))
             {
                 StartCheck(server.address);
                 Assert.Equal(new[] { "LocalVersion.ver" }, server.asked);
 
-                files["LocalVersion.ver"] = Encoding.UTF8.GetBytes("1.0.2:here");
+                files["LocalVersion.ver"] = Encoding.UTF8.GetBytes("1.0.1:here");
                 Restart();
                 StartCheck(server.address);
                 Assert.Equal(new[] { "LocalVersion.ver", "LocalVersion.ver", "PackConfig.bin", "ab/road" }, server.asked);
+                Assert.Equal(Road("NewLane"), File.ReadAllBytes(Path.Combine(Cache, "ab/road")));
+
+                // A later start, with the cached 1.0.1, still asks the packaged address.
+                files["LocalVersion.ver"] = Encoding.UTF8.GetBytes("1.0.2:here");
+                files["PackConfig.bin"] = Encoding.UTF8.GetBytes(config.Replace(oldMd5, "changed again"));
+                files["ab/road"] = Road("NewerLane");
+                Restart();
+                StartCheck(server.address);
+                Assert.Equal(new[] { "LocalVersion.ver", "PackConfig.bin", "ab/road" }, server.asked.Skip(4));
             }
-            Assert.Equal(newRoad, File.ReadAllBytes(Path.Combine(Cache, "ab/road")));
+            Assert.Equal(Road("NewerLane"), File.ReadAllBytes(Path.Combine(Cache, "ab/road")));
             Assert.False(File.Exists(Path.Combine(persistent, "downloadCache/PC/ab/road")));
             Assert.Equal("1.0.2", File.ReadAllText(Path.Combine(Cache, "LocalVersion.ver")));
-            Assert.Equal("changed", LTPackConfig.LoadDataFromFile(Path.Combine(Cache, "PackConfig.bin")).GetPackDataByNameAndType("Assets/data/prefab/road/Road", "prefab").md5);
+            Assert.Equal("changed again", LTPackConfig.LoadDataFromFile(Path.Combine(Cache, "PackConfig.bin")).GetPackDataByNameAndType("Assets/data/prefab/road/Road", "prefab").md5);
             var road = LTABLoader.instance.LoadDataImmediate<GameObject>("Assets/data/prefab/road/Road.prefab");
-            Assert.Equal("NewLane", road.transform.GetChild(0).name);
+            Assert.Equal("NewerLane", road.transform.GetChild(0).name);
         }
     }
 }

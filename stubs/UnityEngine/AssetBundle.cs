@@ -35,7 +35,7 @@ namespace UnityEngine
 
         public bool isStreamedSceneAssetBundle { get; private set; }
 
-        /// <summary>Null, with an error, when the file can't be read or the bundle is loaded already.</summary>
+        /// <summary>Null, with an error, when the file can't be read, is not a bundle or is loaded already.</summary>
         public static AssetBundle LoadFromFile(string path)
         {
             string key = System.IO.Path.GetFullPath(path);
@@ -49,8 +49,17 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
+            JObject root;
+            try
+            {
+                root = JObject.Parse(File.ReadAllText(key));
+            }
+            catch (JsonException)
+            {
+                Debug.LogError("Unable to read header from archive file: " + path);
+                return null;
+            }
             var bundle = new AssetBundle(key);
-            JObject root = JObject.Parse(File.ReadAllText(key));
             bundle.isStreamedSceneAssetBundle = (bool?)root["scene"] ?? false;
             Engine.creatingAssets = true;
             try

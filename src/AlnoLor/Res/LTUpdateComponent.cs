@@ -23,8 +23,8 @@ namespace AlnoLor.Res {
         private System.Action _onFinished;
 
         /// <summary>
-        /// Until the cache version is read, the local version is the packaged one, so _downloadUrl
-        /// uses the packaged server address.
+        /// Until the cache version is read, the local version is the packaged one. _downloadUrl
+        /// always uses the packaged server address, since a saved version keeps none.
         /// </summary>
         public LTUpdateComponent(LTLocalVersion packVersion) {
             _packVersion = packVersion;
@@ -36,7 +36,7 @@ namespace AlnoLor.Res {
         /// </summary>
         private string _downloadUrl {
             get {
-                return string.Format("{0}/lttest/{1}/", _localVersion.resSeverIp, _platformIdentify);
+                return string.Format("{0}/lttest/{1}/", _packVersion.resSeverIp, _platformIdentify);
             }
         }
 

@@ -174,8 +174,8 @@ namespace MainGame.Tests
             game.GetUIData().isUseOver = true;
             game.GetUIData().sortOrder = 10;
             main.Show(() => steps.Add("main pre-show"), () => steps.Add("main showed"));
-            other.Show();
             game.Show();
+            other.Show();
             FramesUntil(() => other.GetUIData().rootObj != null);
             Transform top = UIRoot.instance.transform.Find("TopCanvas");
             Assert.Equal(new[] { "UI_Game", "UI_Other" }, new[] { top.GetChild(0).name, top.GetChild(1).name });

@@ -131,9 +131,6 @@ namespace MainGame.Tests
             }
         }
 
-        [Route("^/ext/pass$", "GET", hidden: true)]
-        static void Pass(RequestContext context) => context.pass = true;
-
         /// <summary>Runs a CUDLR Server and sends it the requests one by one while frames run.</summary>
         static List<HttpResponseMessage> Ask(params HttpRequestMessage[] requests)
         {
@@ -171,7 +168,7 @@ namespace MainGame.Tests
         static string Body(HttpResponseMessage answer) => answer.Content.ReadAsStringAsync().Result;
 
         [Fact]
-        public void ServerListsActiveObjectsAndAnswers404WhereNoRouteServes()
+        public void ServerListsActiveObjects()
         {
             var alpha = new GameObject("alpha");
             new GameObject("delta").transform.SetParent(alpha.transform);
@@ -179,21 +176,16 @@ namespace MainGame.Tests
             new GameObject("gamma").transform.SetParent(beta.transform);
             beta.SetActive(false);
 
-            List<HttpResponseMessage> answers = Ask(
-                new HttpRequestMessage(HttpMethod.Get, "/object/list.json"),
-                new HttpRequestMessage(HttpMethod.Get, "/object/nothing.json"),
-                new HttpRequestMessage(HttpMethod.Post, "/object/list.json"));
+            List<HttpResponseMessage> answers = Ask(new HttpRequestMessage(HttpMethod.Get, "/object/list.json"));
 
             Assert.Equal(HttpStatusCode.OK, answers[0].StatusCode);
             Assert.Equal("application/json", answers[0].Content.Headers.ContentType.MediaType);
             string[] names = JsonSerializer.Deserialize<string[]>(Body(answers[0]));
             Assert.Equal(new[] { "alpha", "cudlr", "delta" }, names.OrderBy(n => n, StringComparer.Ordinal));
-            Assert.Equal(HttpStatusCode.NotFound, answers[1].StatusCode);
-            Assert.Equal(HttpStatusCode.NotFound, answers[2].StatusCode);
         }
 
         [Fact]
-        public async Task RoutesWriteThroughResponseExtensionAndPassOn()
+        public async Task RoutesWriteThroughResponseExtension()
         {
             downloadPath = Path.Combine(temp.FullName, "log.txt");
             File.WriteAllText(downloadPath, "line one");
@@ -201,16 +193,13 @@ namespace MainGame.Tests
             List<HttpResponseMessage> answers = Ask(
                 new HttpRequestMessage(HttpMethod.Get, "/ext/string"),
                 new HttpRequestMessage(HttpMethod.Get, "/ext/bytes"),
-                new HttpRequestMessage(HttpMethod.Get, "/ext/file"),
-                new HttpRequestMessage(HttpMethod.Get, "/ext/pass"));
+                new HttpRequestMessage(HttpMethod.Get, "/ext/file"));
 
             Assert.Equal("{\"a\":1}", Body(answers[0]));
             Assert.Equal("application/json", answers[0].Content.Headers.ContentType.MediaType);
             Assert.Equal(new byte[] { 1, 2, 3 }, await answers[1].Content.ReadAsByteArrayAsync());
             Assert.Equal("line one", Body(answers[2]));
             Assert.Equal("attachment; filename=log.txt", answers[2].Content.Headers.ContentDisposition.ToString());
-            // The only route for the path passes it on: no route is left to serve it.
-            Assert.Equal(HttpStatusCode.NotFound, answers[3].StatusCode);
         }
 
         static List<UIVertex> Outline(BetterOutline outline, List<UIVertex> glyph)

@@ -55,14 +55,10 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-
-        public double Amount { get; set; }
     }
 
     /// <summary>A banner, shown at its position once loaded.</summary>
@@ -148,7 +144,7 @@ namespace GoogleMobileAds.Api
             else
             {
                 ad.Say("rewarded");
-                OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
             }
             ad.Say("closed");
             OnAdClosed?.Invoke(this, EventArgs.Empty);

@@ -89,18 +89,11 @@ namespace UnityEngine
         /// <summary>Gives the asset during the next frame.</summary>
         public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest(this, name);
 
-        /// <summary>Frees the bundle, so that it can be loaded again.</summary>
+        /// <summary>Frees the bundle, so that it can be loaded again; the assets taken from it stay.</summary>
         public void Unload(bool unloadAllLoadedObjects)
         {
             loaded.Remove(path);
             destroyed = true;
-            if (unloadAllLoadedObjects)
-            {
-                foreach (Object asset in assets.Values)
-                {
-                    asset.destroyed = true;
-                }
-            }
         }
     }
 

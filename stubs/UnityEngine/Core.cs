@@ -110,7 +110,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         F1 = 282,
     }
 

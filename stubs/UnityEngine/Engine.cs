@@ -19,7 +19,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> pendingDestroys = new List<Object>();
         static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -253,22 +253,22 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
             if (obj == null)
             {
                 return;
             }
-            pendingDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            pendingDestroys.Add(obj);
         }
 
         static void RunDestroys()
         {
-            var due = pendingDestroys.Where(p => p.Value <= Time.time).ToList();
-            pendingDestroys.RemoveAll(p => p.Value <= Time.time);
-            foreach (var pair in due)
+            var due = pendingDestroys.ToList();
+            pendingDestroys.Clear();
+            foreach (Object obj in due)
             {
-                DestroyNow(pair.Key);
+                DestroyNow(obj);
             }
         }
 

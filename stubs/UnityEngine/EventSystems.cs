@@ -42,7 +42,7 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>Calls the callbacks of its entries for the pointer events they name.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData>
         {
@@ -56,11 +56,7 @@ namespace UnityEngine.EventSystems
 
         List<Entry> m_Delegates;
 
-        public List<Entry> triggers
-        {
-            get { return m_Delegates ?? (m_Delegates = new List<Entry>()); }
-            set { m_Delegates = value; }
-        }
+        public List<Entry> triggers => m_Delegates ?? (m_Delegates = new List<Entry>());
 
         void Execute(EventTriggerType id, BaseEventData eventData)
         {
@@ -74,7 +70,5 @@ namespace UnityEngine.EventSystems
         }
 
         public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
-
-        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
     }
 }

@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
-        public Scene scene => new Scene(transform.root.gameObject.sceneName);
-
         public bool activeSelf => m_IsActive;
 
         public bool activeInHierarchy => m_IsActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);

@@ -40,10 +40,10 @@ namespace UnityEngine
 
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        /// <summary>Destroys at the end of the frame, or t seconds later.</summary>
-        public static void Destroy(Object obj, float t = 0f)
+        /// <summary>Destroys at the end of the frame.</summary>
+        public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj, t);
+            Engine.Destroy(obj);
         }
 
         /// <summary>Moves the object's root into the scene that scene loads keep.</summary>

@@ -14,11 +14,7 @@ namespace UnityEngine
         [SerializeField]
         bool m_Enabled = true;
 
-        public bool isTrigger
-        {
-            get { return m_IsTrigger; }
-            set { m_IsTrigger = value; }
-        }
+        public bool isTrigger => m_IsTrigger;
 
         public bool enabled
         {
@@ -33,18 +29,6 @@ namespace UnityEngine
         Vector3 m_Center;
         [SerializeField]
         float m_Radius = 0.5f;
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
-        public float radius
-        {
-            get { return m_Radius; }
-            set { m_Radius = value; }
-        }
 
         internal Vector3 worldCenter => transform.TransformPoint(m_Center);
 
@@ -68,8 +52,6 @@ namespace UnityEngine
         public Collider collider { get; }
 
         public GameObject gameObject => collider.gameObject;
-
-        public Transform transform => collider.transform;
     }
 
     /// <summary>The physics step of the engine's frame.</summary>

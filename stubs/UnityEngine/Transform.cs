@@ -19,11 +19,7 @@ namespace UnityEngine
         {
         }
 
-        public Transform parent
-        {
-            get { return m_Parent; }
-            set { SetParent(value); }
-        }
+        public Transform parent => m_Parent;
 
         public Transform root => m_Parent == null ? this : m_Parent.root;
 

@@ -70,15 +70,7 @@ namespace UnityEngine
 
         public byte[] bytes => isDone ? request.Result.Item1 : new byte[0];
 
-        public string text
-        {
-            get
-            {
-                byte[] data = bytes;
-                int start = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(data, start, data.Length - start);
-            }
-        }
+        public string text => Encoding.UTF8.GetString(bytes);
 
         public void Dispose()
         {

@@ -1,6 +1,6 @@
-// Stand-in for Unity's Shadow mesh effect (UnityEngine.UI): it rewrites the mesh of its object's
-// graphic, putting a copy in the effect colour behind the vertices. The stand-in renders nothing,
-// so the mesh is what ModifyMesh is given.
+// Stand-in for Unity's Shadow mesh effect (UnityEngine.UI): its colour and distance, and the helper
+// that puts a copy of the vertices in the effect colour behind them, for the effects built on it.
+// The stand-in renders nothing, so the mesh is what ModifyMesh is given.
 using System.Collections.Generic;
 
 namespace UnityEngine.UI
@@ -28,18 +28,9 @@ namespace UnityEngine.UI
             set { m_EffectDistance = value; }
         }
 
-        /// <summary>One shadow at effectDistance, drawn under the graphic; nothing while inactive.</summary>
+        /// <summary>Unity draws one shadow here; the stand-in leaves it to the effects that override it.</summary>
         public virtual void ModifyMesh(VertexHelper vh)
         {
-            if (!IsActive())
-            {
-                return;
-            }
-            var verts = new List<UIVertex>();
-            vh.GetUIVertexStream(verts);
-            ApplyShadowZeroAlloc(verts, effectColor, 0, verts.Count, effectDistance.x, effectDistance.y);
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(verts);
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace MainGame
 
         public void PlayOneShot(AudioClip clip)
         {
-            if (_isMusicOn && _musicSource != null && clip != null)
+            if (_isMusicOn && _musicSource != null)
             {
                 _musicSource.PlayOneShot(clip);
             }
@@ -99,7 +99,7 @@ namespace MainGame
 
         public void PlayPoint(int index)
         {
-            if (points != null && points.Length > 0)
+            if (points.Length > 0)
             {
                 PlayOneShot(points[Mathf.Clamp(index, 1, points.Length) - 1]);
             }

@@ -16,10 +16,6 @@ namespace AlnoLor.UI
                 LTDebug.LogError("找不到UI:" + path);
                 return null;
             }
-            if (typeof(T) == typeof(GameObject))
-            {
-                return target.gameObject as T;
-            }
             return target.GetComponent<T>();
         }
 

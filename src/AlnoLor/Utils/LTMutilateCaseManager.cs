@@ -32,10 +32,6 @@ namespace AlnoLor.Utils
         /// </summary>
         public void UpdateResult(int index, bool status, object obj)
         {
-            if (_results[index].HasValue)
-            {
-                return;
-            }
             _results[index] = status;
             _objs[index] = obj;
             if (--_remainCount > 0)

@@ -53,7 +53,7 @@ public static class Program
             while ((line = Console.In.ReadLine()) != null)
             {
                 string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-                if (words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                if (words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds) && seconds >= 0)
                 {
                     Thread.Sleep(TimeSpan.FromSeconds(seconds));
                     continue;

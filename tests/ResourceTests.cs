@@ -20,13 +20,17 @@ namespace MainGame.Tests
         static readonly string Packaged = Path.Combine(Repo, "Assets/StreamingAssets/data/PC");
         string Cache => Path.Combine(persistent, "data/PC");
 
-        /// <summary>Runs LTUpdateComponent.StartCheck as the game's start does, until onFinished.</summary>
-        void StartCheck(string resServer)
+        /// <summary>
+        /// Runs LTUpdateComponent.StartCheck as the game's start does, until onFinished or, for an
+        /// update that fails, until it says so.
+        /// </summary>
+        void StartCheck(string resServer, bool fails = false)
         {
             LTABLoader.InitLoader();
             bool finished = false;
+            CaptureOutput();
             new LTUpdateComponent(new LTLocalVersion(1, 0, 0, resServer)).StartCheck(() => finished = true);
-            FramesUntil(() => finished, 0.02f, 3000);
+            FramesUntil(() => fails ? output.ToString().Contains("更新游戏失败") : finished, 0.02f, 3000);
         }
 
         [Fact]
@@ -105,17 +109,25 @@ namespace MainGame.Tests
             {
                 ["LocalVersion.ver"] = Encoding.UTF8.GetBytes("1.0.0:here"),
                 ["PackConfig.bin"] = Encoding.UTF8.GetBytes(config.Replace(oldMd5, "changed")),
-                ["ab/road"] = Road("NewLane"),
             };
             using (var server = new ResServer(files))
             {
                 StartCheck(server.address);
                 Assert.Equal(new[] { "LocalVersion.ver" }, server.asked);
 
+                // A bundle that the server fails to send fails the update: the cache keeps its
+                // bundle and version.
                 files["LocalVersion.ver"] = Encoding.UTF8.GetBytes("1.0.1:here");
                 Restart();
-                StartCheck(server.address);
+                StartCheck(server.address, true);
                 Assert.Equal(new[] { "LocalVersion.ver", "LocalVersion.ver", "PackConfig.bin", "ab/road" }, server.asked);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(Packaged, "ab/road")), File.ReadAllBytes(Path.Combine(Cache, "ab/road")));
+                Assert.Equal("1.0.0", File.ReadAllText(Path.Combine(Cache, "LocalVersion.ver")));
+
+                files["ab/road"] = Road("NewLane");
+                Restart();
+                StartCheck(server.address);
+                Assert.Equal(new[] { "LocalVersion.ver", "PackConfig.bin", "ab/road" }, server.asked.Skip(4));
                 Assert.Equal(Road("NewLane"), File.ReadAllBytes(Path.Combine(Cache, "ab/road")));
 
                 // A later start, with the cached 1.0.1, still asks the packaged address.
@@ -124,7 +136,7 @@ namespace MainGame.Tests
                 files["ab/road"] = Road("NewerLane");
                 Restart();
                 StartCheck(server.address);
-                Assert.Equal(new[] { "LocalVersion.ver", "PackConfig.bin", "ab/road" }, server.asked.Skip(4));
+                Assert.Equal(new[] { "LocalVersion.ver", "PackConfig.bin", "ab/road" }, server.asked.Skip(7));
             }
             Assert.Equal(Road("NewerLane"), File.ReadAllBytes(Path.Combine(Cache, "ab/road")));
             Assert.False(File.Exists(Path.Combine(persistent, "downloadCache/PC/ab/road")));

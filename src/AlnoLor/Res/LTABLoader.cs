@@ -327,6 +327,17 @@ namespace AlnoLor.Res
                     WWW www = new WWW(url + ab.abPath);
                     yield return www;
                     data = www.bytes;
+                    string error = www.error;
+                    www.Dispose();
+                    if (!string.IsNullOrEmpty(error))
+                    {
+                        LTDebug.LogError("下载资源出错:" + error);
+                        if (onFinish != null)
+                        {
+                            onFinish(false);
+                        }
+                        yield break;
+                    }
                 }
                 string downLoadPath = LTResCommon.appDownCachePath + "/" + ab.abPath;
                 LTUtils.CheckPathDir(downLoadPath);

@@ -195,6 +195,13 @@ namespace MainGame.Tests
             Assert.Equal("unloaded", steps.Last());
             Assert.True(shown == null);
             Assert.Null(other.GetUIData());
+
+            // Unloaded while its load is pending, a panel destroys what the load brings.
+            var pending = new UI_Other();
+            pending.Show();
+            pending.Unload(null);
+            Frames(3);
+            Assert.Null(UIRoot.instance.transform.Find("Cache/UI_Other"));
         }
 
         static void SetAdField(string field, object value) =>

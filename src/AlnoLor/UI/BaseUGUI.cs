@@ -90,6 +90,7 @@ namespace AlnoLor.UI {
                 // Only timers added through _AutoAddTimer are removed here.
                 LTTimeManager.instance.RemoveTimer(tid);
             }
+            this._timerIds.Clear();
             this._PlayHideAnim();
         }
 
@@ -150,17 +151,23 @@ namespace AlnoLor.UI {
                 return;
             }
             // Set before the async load, so a second Load starts no new request; it gets its
-            // callback at once, before rootObj is set. On failure the flag is reset and callBack
-            // is not called.
+            // callback at once, before rootObj is set. On failure the flags are reset, the panel
+            // leaves the open list and callBack is not called. A panel unloaded meanwhile
+            // destroys what the load brings.
             this._uiData.isLoaded = true;
             UIRoot.instance.LoadUI(this._uiData.pkgName, this._uiData.uiName, (GameObject obj) => {
-                if (obj != null) {
+                if (this._uiData == null) {
+                    UIRoot.instance.UnLoadUI(obj);
+                }
+                else if (obj != null) {
                     this._uiData.rootObj = obj;
                     this._OnLoaded();
                     callBack(this);
                 }
                 else {
                     this._uiData.isLoaded = false;
+                    this._uiData.isShow = false;
+                    UIManager.instance.Hide(this);
                     LTDebug.LogError("UI加载失败");
                 }
             });

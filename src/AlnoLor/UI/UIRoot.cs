@@ -76,7 +76,7 @@ namespace AlnoLor.UI
                   if (result)
                   {
                       // Created under the inactive cache, so it stays hidden until ShowUI
-                      // reparents it. On a failed load loadCB is never called.
+                      // reparents it. On a failed load loadCB gets null.
                       var go = GameObject.Instantiate(obj, this._cache) as GameObject;
                       go.name = uiName;
                       loadCB.Invoke(go);
@@ -84,6 +84,7 @@ namespace AlnoLor.UI
                   else
                   {
                       Debug.LogError(pkgName + "无法加载,UI:" + uiName + "加载失败");
+                      loadCB.Invoke(null);
                   }
 
               });

@@ -255,7 +255,8 @@ namespace MainGame.Tests
             config.AddPackData(new LTPackData { keyName = "UI/Main", bundlePath = "ab/a", md5 = "1", mType = "prefab" });
             config.AddPackData(new LTPackData { keyName = "ui/main", bundlePath = "ab/b", md5 = "2", mType = "prefab" });
             config.AddPackData(new LTPackData { keyName = "UI/Main", bundlePath = "ab/a", md5 = "1", mType = "json" });
-            Assert.Equal("json", config.GetPackDataByNameAndType("Main", "json").mType);
+            Assert.Equal("json", config.GetPackDataByNameAndType("UI/Main", "json").mType);
+            Assert.Null(config.GetPackDataByNameAndType("Main", "json"));
             Assert.Null(config.GetPackDataByNameAndType("UI/Main", "png"));
             Assert.Single(config.GetABList());
 

@@ -93,10 +93,9 @@ namespace AlnoLor.Res {
         public LTPackData GetPackDataByNameAndType(string fileName, string type) {
             for (int i = 0; i < this.packDatas.Count; i++) {
                 LTPackData packData = this.packDatas[i];
-                // Unlike CheckExistByName this is a case-sensitive suffix match returning the
-                // first hit, so "main" also matches "ui/submain". Returns null when nothing
-                // matches.
-                if (packData.keyName.EndsWith(fileName) && packData.mType == type) {
+                // Unlike CheckExistByName this is a case-sensitive match of the whole key, so
+                // "ui/main" does not match "old/ui/main". Returns null when nothing matches.
+                if (packData.keyName == fileName && packData.mType == type) {
                     return packData;
                 }
             }

@@ -310,6 +310,12 @@ namespace MainGame.Tests
             program.input = new List<byte> { (byte)'y' };
             program.Run();
             Assert.Equal("Az\0", new string(program.output.ToArray()));
+
+            // Spaces and new lines are no commands; a skipped loop and an outer loop each go to
+            // their own bracket past the inner pair: 2 * 3 * 8 = '0'.
+            program = new global::Brainfuck.Brainfuck("[[-]+.] ++[>+++[>++++++++<-]<-]\n>>.");
+            program.Run();
+            Assert.Equal("0", new string(program.output.ToArray()));
         }
 
         [Fact]

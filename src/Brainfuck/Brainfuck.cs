@@ -23,10 +23,11 @@ namespace Brainfuck
 		{
 			var arr_bytes = new List<byte> ();
 
-			// Every character yields exactly one byte, so com.Length equals s.Length.
+			// Every character yields exactly one byte, so com.Length equals s.Length. Other
+			// characters than the eight commands yield 0xFF, which Run passes over.
 			foreach (var c in s.ToCharArray()) 
 			{
-				byte b = 0;
+				byte b = 0xFF;
 
 				switch (c) 
 				{
@@ -103,16 +104,21 @@ namespace Brainfuck
 						throw e;
 					}
 				case 0x06:
-					// ip stops on the matching 0x07, and the loop's ip++ then moves past it.
+					// ip stops on the matching 0x07, past the pairs nested inside, and the loop's
+					// ip++ then moves past it.
 					if (mem [mp] == 0)
-						while (com [ip] != 0x07)
+						for (int depth = 1; depth > 0;) {
 							ip++;
+							depth += com [ip] == 0x06 ? 1 : com [ip] == 0x07 ? -1 : 0;
+						}
 					break;
 				case 0x07:
-					// ip stops on 0x06, and ip++ resumes just after it.
+					// ip stops on the matching 0x06, and ip++ resumes just after it.
 					if (mem [mp] != 0)
-						while (com [ip] != 0x06)
+						for (int depth = 1; depth > 0;) {
 							ip--;
+							depth += com [ip] == 0x07 ? 1 : com [ip] == 0x06 ? -1 : 0;
+						}
 					break;
 				}
 			}

@@ -104,7 +104,10 @@ namespace MainGame.Tests
             string screenshot = Path.Combine(persistent, "screenshot.png");
             Assert.True(File.Exists(screenshot));
             Assert.Contains("[Social] show leaderboard", output.ToString());
-            Assert.Contains("[Application] open file://" + screenshot, output.ToString());
+            Frames(3);
+            // The share opens the capture only once the frame's end has written it.
+            string log = output.ToString();
+            Assert.InRange(log.IndexOf("[Screen] capture screenshot.png"), 0, log.IndexOf("[Application] open file://" + screenshot));
 
             Assert.False(Engine.Press("btn_rate"));
             LTEventCenter.SendNotify("LOAD_VIEW_END");

@@ -106,9 +106,13 @@ namespace MainGame
             LTEventCenter.SendNotify("PLAY_CLICK_AUDIO");
             string screenshotPath = System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png");
             // Only a file name is passed; the path above assumes the capture lands in
-            // persistentDataPath.
+            // persistentDataPath. The file is written at the end of the frame, or later on
+            // Android, so the share waits half a second for it.
             ScreenCapture.CaptureScreenshot("screenshot.png");
-            LTPlatform.instance.utils.Share("file://" + screenshotPath);
+            LTTimeManager.instance.AddTimer(0.5f, delegate
+            {
+                LTPlatform.instance.utils.Share("file://" + screenshotPath);
+            });
         }
 
         private void _OnClickMusicOn()

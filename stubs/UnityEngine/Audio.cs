@@ -49,11 +49,25 @@ namespace UnityEngine
         static readonly byte[] BlankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
-        /// <summary>Writes the image under persistentDataPath, as Unity does on a device.</summary>
+        internal static readonly System.Collections.Generic.List<string> pending = new System.Collections.Generic.List<string>();
+
+        /// <summary>
+        /// Writes the image under persistentDataPath, as Unity does on a device, at the end of the
+        /// frame (Engine.Frame calls WritePending).
+        /// </summary>
         public static void CaptureScreenshot(string filename)
         {
-            Console.WriteLine("[Screen] capture " + filename);
-            System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, filename), BlankPng);
+            pending.Add(filename);
+        }
+
+        internal static void WritePending()
+        {
+            foreach (string filename in pending)
+            {
+                Console.WriteLine("[Screen] capture " + filename);
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, filename), BlankPng);
+            }
+            pending.Clear();
         }
     }
 }

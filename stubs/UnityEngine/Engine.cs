@@ -49,6 +49,7 @@ namespace UnityEngine
             objects.Clear();
             behaviours.Clear();
             pendingDestroys.Clear();
+            ScreenCapture.pending.Clear();
             invocations.Clear();
             routines.Clear();
             pendingKeys.Clear();
@@ -71,7 +72,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame of deltaTime seconds: Start, FixedUpdate, Update, coroutines, invokes,
-        /// LateUpdate, physics, then the deferred destroys.
+        /// LateUpdate, physics, then the deferred destroys and screenshots.
         /// </summary>
         public static void Frame(float deltaTime)
         {
@@ -96,6 +97,7 @@ namespace UnityEngine
             SendToRunning("LateUpdate");
             Physics.Simulate();
             RunDestroys();
+            ScreenCapture.WritePending();
         }
 
         /// <summary>The key counts as pressed (Input.GetKeyDown) during the next frame.</summary>

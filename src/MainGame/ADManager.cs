@@ -206,12 +206,14 @@ namespace MainGame
 		//无广告回调(Banner)
 		void _bannerView_OnAdFailedToLoad (object sender, AdFailedToLoadEventArgs e)
 		{
-			// After RemoveAds the banner is destroyed, so it is not reloaded.
+			// After RemoveAds the banner is destroyed, so it is not reloaded, also when RemoveAds
+			// comes during the wait.
 			if (isRemovedAds)
 				return;
 			
 			LTTimeManager.instance.AddTimer (10f, () => {
-				_bannerView.LoadAd (_cacheRequest);
+				if (!isRemovedAds)
+					_bannerView.LoadAd (_cacheRequest);
 			}, 1);
 		}
 	}

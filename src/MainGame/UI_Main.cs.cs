@@ -28,6 +28,7 @@ namespace MainGame
         public System.Action onClick_btn_music_off;
         public System.Action onClick_btn_rate;
         private bool _disableHint;
+        private int _hintTimerId;
         /// <summary>
         /// Title anchored Y positions: HIDE_Y moves it off the top, SHOW_Y is its resting place.
         /// </summary>
@@ -136,7 +137,7 @@ namespace MainGame
                 return;
             }
             text_hint.gameObject.SetActive(false);
-            LTTimeManager.instance.AddTimer(hideTime, _ShowHint);
+            _hintTimerId = LTTimeManager.instance.AddTimer(hideTime, _ShowHint);
         }
 
         void _ShowHint()
@@ -146,8 +147,10 @@ namespace MainGame
             {
                 return;
             }
+            // A new chain replaces a pending one, so only one blinks the hint.
+            LTTimeManager.instance.RemoveTimer(_hintTimerId);
             text_hint.gameObject.SetActive(true);
-            LTTimeManager.instance.AddTimer(showTime, _HideHint);
+            _hintTimerId = LTTimeManager.instance.AddTimer(showTime, _HideHint);
         }
 
         /// <summary>
@@ -193,8 +196,8 @@ namespace MainGame
         }
 
         /// <summary>
-        /// Clearing the flag and calling _ShowHint starts a new blink chain. If an old chain is
-        /// still pending, two chains may then run at once.
+        /// Clearing the flag and calling _ShowHint starts a new blink chain, which replaces an old
+        /// chain that is still pending.
         /// </summary>
         public void PlayOver(bool isNew, System.Action onFinished)
         {

@@ -126,10 +126,10 @@ namespace MainGame
                     _isSwitching = false;
                 }
 
-                Vector3 randomPos = _road.GetPostionByPercent(_passTime / GameConfig.PER_TURN_TIME, _isInner ? ModelRoad.ESide.INNER : ModelRoad.ESide.OUTER);
+                Vector3 targetPos = _road.GetPostionByPercent(_passTime / GameConfig.PER_TURN_TIME, _isInner ? ModelRoad.ESide.INNER : ModelRoad.ESide.OUTER);
                 Vector3 lastPos = _road.GetPostionByPercent(_passTime / GameConfig.PER_TURN_TIME, !_isInner ? ModelRoad.ESide.INNER : ModelRoad.ESide.OUTER);
                 // The weight goes from 1 to 0, so the car slides from the old lane to the new one.
-                pos = Vector3.Lerp(randomPos, lastPos, _remainSwitchTime / GameConfig.SWITCH_TIME);
+                pos = Vector3.Lerp(targetPos, lastPos, _remainSwitchTime / GameConfig.SWITCH_TIME);
             }
             else
             {

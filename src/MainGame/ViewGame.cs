@@ -57,8 +57,8 @@ namespace MainGame
             "Yellow"
     };
 
-        int _lpct = 0;
-        int _lpcc = 0;
+        int _lastCarType = 0;
+        int _lastCarColor = 0;
 
         ViewCar _mainPlayer;
         ViewCar[] _enemys;
@@ -85,7 +85,7 @@ namespace MainGame
         AudioManager _audioManager;
 
         bool[] _enemySwitch = new bool[3];
-        int _dotChangeCount = 0;
+        int _noSwitchCount = 0;
 
         #endregion
 
@@ -239,35 +239,35 @@ namespace MainGame
             int ranIndexType = UnityEngine.Random.Range(0, carTypes.Length);
 
             // The type is rerolled until it differs from the last run. This needs more than one
-            // entry, or the loop never ends. Since _lpct starts at 0, the first run never picks
-            // index 0.
-            while (ranIndexType == _lpct)
+            // entry, or the loop never ends. Since _lastCarType starts at 0, the first run never
+            // picks index 0.
+            while (ranIndexType == _lastCarType)
             {
                 ranIndexType = UnityEngine.Random.Range(0, carTypes.Length);
             }
 
-            _lpct = ranIndexType;
+            _lastCarType = ranIndexType;
 
             int ranIndexColor = UnityEngine.Random.Range(0, carColors.Length);
 
-            while (ranIndexColor == _lpcc)
+            while (ranIndexColor == _lastCarColor)
             {
                 ranIndexColor = UnityEngine.Random.Range(0, carColors.Length);
             }
 
-            _lpcc = ranIndexColor;
+            _lastCarColor = ranIndexColor;
 
             int enemyType = UnityEngine.Random.Range(0, carTypes.Length);
 
             // The enemy model must differ from the player's type and colour for this run.
-            while (enemyType == _lpct)
+            while (enemyType == _lastCarType)
             {
                 enemyType = UnityEngine.Random.Range(0, carTypes.Length);
             }
 
             int enemyColor = UnityEngine.Random.Range(0, carColors.Length);
 
-            while (enemyColor == _lpcc)
+            while (enemyColor == _lastCarColor)
             {
                 enemyColor = UnityEngine.Random.Range(0, carColors.Length);
             }
@@ -408,17 +408,17 @@ namespace MainGame
 
             // This is the minimum gap between scored far passes: 1s with one group, 0.3s with two,
             // 0.01s with three. Exits closer together than that score once.
-            float frezz = 1;
+            float minGap = 1;
             if (_enemyCount == 2)
             {
-                frezz = 0.3f;
+                minGap = 0.3f;
             }
             else if(_enemyCount==3)
             {
-                frezz = 0.01f;
+                minGap = 0.01f;
             }
 
-            if (passTime < frezz)
+            if (passTime < minGap)
             {
                 return;
             }
@@ -470,14 +470,14 @@ namespace MainGame
             bool ret = UnityEngine.Random.Range(0, 10000) > 4000;
             if (ret)
             {
-                _dotChangeCount = 0;
+                _noSwitchCount = 0;
             }
             else
             {
-                _dotChangeCount ++;
-                if (_dotChangeCount>2)
+                _noSwitchCount ++;
+                if (_noSwitchCount>2)
                 {
-                    _dotChangeCount = 0;
+                    _noSwitchCount = 0;
                     ret = true;
                 }
             }
@@ -507,12 +507,9 @@ namespace MainGame
                     _enemySwitch[2] = r1;
                     break;
                 case 3:
-                    bool r3 = _RandomSwitch();
-                    bool r4 = _RandomSwitch();
-                    bool r5 = _RandomSwitch();
-                    _enemySwitch[0] = r3;
-                    _enemySwitch[1] = r4;
-                    _enemySwitch[2] = r5;
+                    _enemySwitch[0] = _RandomSwitch();
+                    _enemySwitch[1] = _RandomSwitch();
+                    _enemySwitch[2] = _RandomSwitch();
                     break;
                 default:
                     break;

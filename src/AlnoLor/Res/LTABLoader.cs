@@ -414,7 +414,7 @@ namespace AlnoLor.Res
         Type _GetTypeByEndress(string endDress)
         {
             endDress = endDress.ToLower();
-            switch(endDress.ToLower())
+            switch(endDress)
             {
                 case "prefab":
                     return typeof(GameObject);
@@ -430,7 +430,7 @@ namespace AlnoLor.Res
 
         void LateUpdate()
         {
-            bool flag = false; //回收资源
+            bool isUnloaded = false; //回收资源
 
             bool isEmpty = true;//所有队列为空
 
@@ -572,7 +572,7 @@ namespace AlnoLor.Res
                         if (cb.CanDestory)
                         {
                             _AbCacheList.RemoveAt(i--);
-                            flag = true;
+                            isUnloaded = true;
                             if (LOG_ENABLE)
                                 Debug.Log("[回收]释放资源:"+ cb.ab.name);
                             if (LOG_ENABLE)
@@ -593,7 +593,7 @@ namespace AlnoLor.Res
             }
 
 
-            if (flag && isEmpty)
+            if (isUnloaded && isEmpty)
             {
                 if (LOG_ENABLE)
                     Debug.Log("[回收]调用系统资源清理");

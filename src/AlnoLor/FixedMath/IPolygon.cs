@@ -23,9 +23,9 @@ namespace AlnoLor.FixedMath
         /// </summary>
         public void CalcRealPos()
         {
-            IntFactor f3 = new IntFactor(-this.yaw, 10000);
-            IntFactor cos = IntMath.cosDeg(f3);
-            IntFactor sin = IntMath.sinDeg(f3);
+            IntFactor angle = new IntFactor(-this.yaw, 10000);
+            IntFactor cos = IntMath.cosDeg(angle);
+            IntFactor sin = IntMath.sinDeg(angle);
             for (int i = 0; i < _points.Length; i++)
             {
                 points[i].x = (cos * _points[i].x - sin * _points[i].y).roundInt + position.x;
@@ -124,12 +124,7 @@ namespace AlnoLor.FixedMath
             {
                 return 0;
             }
-            var volues = new int[]
-            {
-                IntMath.Max(min1, min2),
-                IntMath.Min(max1, max2),
-            };
-            return volues[1] - volues[0];
+            return IntMath.Min(max1, max2) - IntMath.Max(min1, min2);
         }
     }
 }

@@ -17,10 +17,10 @@ namespace AlnoLor.FixedMath
         {
             // Quaternions use half angles. y / 2 is integer division and truncates before the
             // radian conversion.
-            long gyy = (y / 2 * GlobalDefine.Deg2Rad);
-            var v1 = IntMath.cos(gyy, 10000L);
-            var v2 = IntMath.sin(gyy, 10000L);
-            return new IQuaternion(0, (int)v2.numerator, 0, (int)v1.numerator);
+            long halfY = (y / 2 * GlobalDefine.Deg2Rad);
+            var cy = IntMath.cos(halfY, 10000L);
+            var sy = IntMath.sin(halfY, 10000L);
+            return new IQuaternion(0, (int)sy.numerator, 0, (int)cy.numerator);
         }
 
         /// <summary>
@@ -30,24 +30,24 @@ namespace AlnoLor.FixedMath
         /// </summary>
         public static IQuaternion Euler(int x, int y, int z)
         {
-            long gxx = (x / 2 * GlobalDefine.Deg2Rad);
-            var sx = IntMath.cos(gxx, 10000L);
-            var sy = IntMath.sin(gxx, 10000L);
+            long halfX = (x / 2 * GlobalDefine.Deg2Rad);
+            var cx = IntMath.cos(halfX, 10000L);
+            var sx = IntMath.sin(halfX, 10000L);
 
-            long gyy = (y / 2 * GlobalDefine.Deg2Rad);
-            var sz = IntMath.cos(gyy, 10000L);
-            var sw = IntMath.sin(gyy, 10000L);
+            long halfY = (y / 2 * GlobalDefine.Deg2Rad);
+            var cy = IntMath.cos(halfY, 10000L);
+            var sy = IntMath.sin(halfY, 10000L);
 
-            long gzz = (z / 2 * GlobalDefine.Deg2Rad);
-            var sk = IntMath.cos(gzz, 10000L);
-            var sl = IntMath.sin(gzz, 10000L);
+            long halfZ = (z / 2 * GlobalDefine.Deg2Rad);
+            var cz = IntMath.cos(halfZ, 10000L);
+            var sz = IntMath.sin(halfZ, 10000L);
 
             // Each term multiplies three factors. After SetDenominator(10000) the numerator is
             // read as the component at the usual 10000 scale.
-            var qx = sy * sz * sk + sx * sw * sl; qx.SetDenominator(10000);
-            var qy = sx * sw * sk - sy * sz * sl; qy.SetDenominator(10000);
-            var qz = sx * sz * sl - sy * sw * sk; qz.SetDenominator(10000);
-            var qw = sx * sz * sk + sy * sw * sl; qw.SetDenominator(10000);
+            var qx = sx * cy * cz + cx * sy * sz; qx.SetDenominator(10000);
+            var qy = cx * sy * cz - sx * cy * sz; qy.SetDenominator(10000);
+            var qz = cx * cy * sz - sx * sy * cz; qz.SetDenominator(10000);
+            var qw = cx * cy * cz + sx * sy * sz; qw.SetDenominator(10000);
 
             return new IQuaternion((int)qx.numerator, (int)qy.numerator, (int)qz.numerator, (int)qw.numerator);
         }

@@ -32,7 +32,7 @@ public class BetterOutline : Shadow {
 					prevStart = verts.Count;
 					// 0.707 is about 1/√2, so with equal x and y distances each diagonal copy sits
 					// effectDistance away, like the axis copies.
-					base.ApplyShadowZeroAlloc (verts, this.effectColor, start, verts.Count, ((float) x) * this.effectDistance.x * 0.707f, ((float) y) * this.effectDistance.y * 0.707f);
+					base.ApplyShadowZeroAlloc (verts, this.effectColor, start, verts.Count, x * this.effectDistance.x * 0.707f, y * this.effectDistance.y * 0.707f);
 				}
 			}
 		}
@@ -52,7 +52,7 @@ public class BetterOutline : Shadow {
 
 		// Text uses UIVertex.uv1 to pass any required dilate factor. For any newly addd outline
 		// vertices set the UIVertex.uv1.x = 0
-		if (((Text)GetComponent<Text>()).material.shader == Shader.Find(("Text Effects/Fancy Text")))
+		if (GetComponent<Text>().material.shader == Shader.Find("Text Effects/Fancy Text"))
 		{
 			// The outline vertices are the first Count - end entries.
 			for (int i = 0; i < verts.Count - end; i++)

@@ -11,7 +11,7 @@ public static class GameObjectRoutes {
     public static void ListGameObjects(RequestContext context) {
         string resp = "[";
         // This finds only active objects.
-        Object[] objects = GameObject.FindObjectsOfType(typeof(GameObject));;
+        Object[] objects = GameObject.FindObjectsOfType(typeof(GameObject));
         foreach (Object obj in objects) {
             resp += string.Format("\"{0}\", ", obj.name);
         }

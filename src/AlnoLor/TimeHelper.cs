@@ -18,7 +18,7 @@ namespace AlnoLor
         /// </summary>
         public static long GetNowMillions()
         {
-            return DateTime.Now.Ticks *1/ 10000;
+            return DateTime.Now.Ticks / 10000;
         }
     }
 }

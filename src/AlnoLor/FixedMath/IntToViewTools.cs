@@ -16,8 +16,7 @@ namespace AlnoLor.FixedMath
         }
         public static IQuaternion ToLogicQuaternion(this float eularY)
         {
-            var q = IQuaternion.Euler(0, (int)(eularY * 10000), 0);
-            return q;
+            return IQuaternion.Euler(0, (int)(eularY * 10000), 0);
         }
         public static int ToLogicEularY(this float eularY)
         {

@@ -98,12 +98,11 @@ namespace AlnoLor.Res {
             // When isLoadLocal is false, extraction runs without reading the cache version.
             if (LTABLoader.instance.isLoadLocal) {
                 _localVersion = LTLocalVersion.TryLoad();
-                LTLocalVersion packVersion = _packVersion;
                 // Equal versions also extract, and a missing cache file reads as 0.0.0, so
                 // extraction runs on first launch.
-                LTDebug.LogFormat("本地版本号:{0},包内版本号:{1}", _localVersion.ToString(), packVersion.ToString());
+                LTDebug.LogFormat("本地版本号:{0},包内版本号:{1}", _localVersion.ToString(), _packVersion.ToString());
                 //当前本地版本比包内版本版本小，需要解压包内资源
-                if (_localVersion.Compare(packVersion) <= 0) {
+                if (_localVersion.Compare(_packVersion) <= 0) {
                     LTDebug.Log("包内资源版本大于等于本地,开始解压包内资源");
                     LTABLoader.instance.StartRelease(_OnReleaseUpdate, _OnReleaseEnd);
                 }

@@ -70,8 +70,7 @@ namespace AlnoLor.Res {
         /// </summary>
         public GameObject GetInstance(string path) {
             var obj = this.GetObj(path) as GameObject;
-            var instance = GameObject.Instantiate(obj) as GameObject;
-            return instance;
+            return GameObject.Instantiate(obj);
         }
     }
 }

@@ -46,8 +46,7 @@ namespace MainGame.Config
         T _LoadConfig<T>(AlnoLor.Res.MultiLoader loader, string jsonPath) where T : class
         {
             var text = (loader.GetObj(jsonPath) as TextAsset).text;
-            var config = JsonMapper.ToObject<T>(text);
-            return config;
+            return JsonMapper.ToObject<T>(text);
         }
     }
 

@@ -210,30 +210,30 @@ namespace AlnoLor
         {
             if (this.mIsSence)
             {
-                List<Transform> mTransList = new List<Transform>();
+                List<Transform> transList = new List<Transform>();
                 GameObject[] rootList = this.mReferScene.GetRootGameObjects();
                 for (int i = 0; i < rootList.Length; i++)
                 {
                     GameObject temp = rootList[i];
                     if (temp != null)
                     {
-                        mTransList.Add(temp.transform);
+                        transList.Add(temp.transform);
                     }
                 }
-                return mTransList;
+                return transList;
             }
             else
             {
-                List<Transform> mTransList = new List<Transform>();
+                List<Transform> transList = new List<Transform>();
                 for (int i = 0; i < this.mReferTrans.childCount; i++)
                 {
                     Transform child = this.mReferTrans.GetChild(i);
                     if (child != null)
                     {
-                        mTransList.Add(child);
+                        transList.Add(child);
                     }
                 }
-                return mTransList;
+                return transList;
             }
         }
 
